@@ -19,12 +19,13 @@ public static class Program
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
+            var level = LevelScene.Level;
             var method = typeof(ScoreManager).GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (int.TryParse(words[0], out int frames)) LevelScene.Run(frames);
             else if (words[0] == "kill") (Hit_Body.count, Hit_Body.Hit) = (Hit_Body.count + 1, true);
             else if (words[0] == "fire") GunHanddle.hitPlayer = !GunHanddle.hitPlayer;
-            else if (LevelScene.Level != null && method?.GetParameters().Length == words.Length - 1)
-                method.Invoke(LevelScene.Level, method.GetParameters().Select((p, i) =>
+            else if (level != null && method?.GetParameters().Length == words.Length - 1)
+                method.Invoke(level, method.GetParameters().Select((p, i) =>
                     Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
             else
             {

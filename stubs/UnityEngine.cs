@@ -81,7 +81,6 @@ namespace UnityEngine
             invokes.Clear();
             if (!Application.levels.Contains(scene)) Application.levels.Add(scene);
             Application.loadedLevelName = scene;
-            Application.loadedLevel = Application.levels.IndexOf(scene);
             BuildScene?.Invoke(scene);
         }
 
@@ -135,7 +134,7 @@ namespace UnityEngine
         /// <summary>The scenes in the order first loaded; a scene's index is its place here.</summary>
         internal static readonly List<string> levels = new List<string>();
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
+        public static int loadedLevel => levels.IndexOf(loadedLevelName);
 
         /// <summary>Takes effect after the current frame, before the next one.</summary>
         public static void LoadLevel(string name) => Engine.pendingLevel = name;
