@@ -223,7 +223,7 @@ public class ScoreManager : MonoBehaviour
             // = 45 to the running Total on each hit.
             distanceAmount = BestDistance / 5f;
             scoreAmount = Score / 2;
-            Total = (Mathf.RoundToInt(Mathf.Abs(distanceAmount + scoreAmount + Total)));
+            Total = Mathf.RoundToInt(Mathf.Abs(distanceAmount + scoreAmount + Total));
             Cash.text = Total.ToString();
             print(Total);
             Hit_Body.Hit = false;
@@ -232,7 +232,7 @@ public class ScoreManager : MonoBehaviour
         // The format rounds the floats, so 4.6 seconds shows as 05. Right after a minute rolls
         // over, the display reads 60.
         niceTime = string.Format("{0:00} : {1:00}", minutes, seconds);
-        TimerText.text = niceTime.ToString();
+        TimerText.text = niceTime;
         if (!timerBool)
         {
             seconds -= Time.deltaTime;
